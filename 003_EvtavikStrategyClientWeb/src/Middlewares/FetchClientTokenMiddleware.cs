@@ -1,0 +1,25 @@
+using Evtavik.StrategyClient.UseCases.Common;
+
+namespace Evtavik.StrategyClient.Web.Middlewares;
+
+internal sealed class FetchClientTokenMiddleware : IMiddleware
+{
+    private IEvtavikUser _evtavikUser;
+
+    public FetchClientTokenMiddleware(IEvtavikUser _evtavikUser)
+    {
+        this._evtavikUser = _evtavikUser;
+    }
+
+    public Task InvokeAsync(HttpContext context, RequestDelegate next)
+    {
+        if (_evtavikUser.IsAuthenticated == false)
+        {
+            string bearerTokens = context.Request.Headers["Authorization"].ToString();
+            string jwtToken = string.IsNullOrEmpty(bearerTokens) ? string.Empty : bearerTokens.Split(" ")[1];
+            context.Items["JwtToken"] = jwtToken;
+        }
+
+        return next(context);
+    }
+}
