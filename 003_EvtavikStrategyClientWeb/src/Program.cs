@@ -116,6 +116,7 @@ internal class Program
         // Authentication must precede authorization. Both follow routing so that endpoint metadata
         // such as AllowAnonymous is visible.
         _ = app.UseAuthentication();
+        _ = app.UseLoggingRequestMiddleware();
         _ = app.UseAuthorization();
 
         // Placed after UseAuthorization, so requests that authorization rejects never reach it.

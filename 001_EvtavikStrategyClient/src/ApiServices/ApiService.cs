@@ -147,6 +147,13 @@ internal sealed class ApiService : ApiServiceBase, IApiService
         );
     }
 
+    public override async Task<Result<UpdateClientResponse>> UpdateClientAsync(
+        UpdateClientRequest request,
+        CancellationToken cancellationToken = default)
+        => await SendWithRetryAsync<UpdateClientResponse>(
+            requestHandler: async () => await _httpClient.PatchAsJsonAsync(ApiRoutes.Clients.Update, request, cancellationToken),
+            fallbackHandler: async () => await _fallbackApi.UpdateClientAsync(request, cancellationToken));
+
     /// <summary>
     /// Status 501 and above, or any exception such as a timeout, cancellation or DNS failure,
     /// switches to the fallback. Status 500 and the 4xx codes are not retried and become typed
@@ -172,45 +179,6 @@ internal sealed class ApiService : ApiServiceBase, IApiService
         {
             _logger.LogError("Failed to send request: {Error}, Retrying ...", ex.Message);
             return await fallbackHandler();
-        }
-    }
-
-    private async Task<Result<TResponse>> HandleResponseAsync<TResponse>(
-        HttpResponseMessage response,
-        CancellationToken cancellationToken = default)
-    {
-        try
-        {
-            if (!response.IsSuccessStatusCode)
-            {
-                var error = await response.Content.ReadFromJsonAsync<ErrorResponse>(cancellationToken);
-                // The error type comes from the Status field in the JSON body, not from the HTTP
-                // status line. Statuses not listed map to Unavailable.
-                var type = error.Status switch
-                {
-                    400 => Error.Invalid(error.Title, error.Detail),
-                    401 => Error.Unauthorized(error.Title, error.Detail),
-                    403 => Error.Forbidden(error.Title, error.Detail),
-                    404 => Error.NotFound(error.Title, error.Detail),
-                    409 => Error.Conflict(error.Title, error.Detail),
-                    500 => Error.Unexpected(error.Title, error.Detail),
-                    _ => Error.Unavailable(error.Title, error.Detail)
-                };
-                _logger.LogError("Failed to handle response: {Error}", type);
-                return Result<TResponse>.Failure(type);
-            }
-
-            var content = await response.Content.ReadAsStringAsync(cancellationToken);
-            // A successful empty body deserializes to null and is wrapped as is, so callers can
-            // receive a successful result holding null.
-            var result = JsonConvert.DeserializeObject<TResponse>(content);
-            return Result<TResponse>.With(result);
-        }
-        catch(Exception ex)
-        {
-            _logger.LogError("Failed to handle response: {Error}", ex.Message);
-            return Result<TResponse>.Failure(
-                Error.Unexpected("系統服務暫時無法使用，請稍後再試。"));
         }
     }
 }

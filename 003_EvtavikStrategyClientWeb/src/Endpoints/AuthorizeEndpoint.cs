@@ -2,16 +2,20 @@ using FuturesAI.SharedKernel;
 using FuturesAI.SharedKernel.Monads;
 using Evtavik.StrategyClient.Domain;
 using Evtavik.StrategyClient.Domain.Common.Identity;
-using Evtavik.StrategyClient.Domain.Users;
 using Evtavik.StrategyClient.Identity;
 using Evtavik.StrategyClient.Infrastructure.ApiService;
 using Evtavik.StrategyClient.UseCases.Common;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.AspNetCore.Mvc.ModelBinding.Validation;
 using Newtonsoft.Json;
 
 namespace Evtavik.StrategyClient.Web.Endpoints;
 
+/// <summary>
+/// Not validated on binding: AuthorizeEndpoint checks the fields itself and redirects.
+/// </summary>
+[ValidateNever]
 public sealed record AuthorizeRequest
 {
     public required string IdAccounts { get; init; }
@@ -87,7 +91,7 @@ public sealed class AuthorizeEndpoint : AsyncEndpoint.WithRequest<AuthorizeReque
         if (origin == EvtavikOrigin.Windows_S3 || origin == EvtavikOrigin.Windows_SPEED)
         {
             var encrypted = _encryptionService.Encrypt(JsonConvert.SerializeObject(request), EvtavikEncryptKey.Key);
-            return RedirectToPage("/authorize", new { req = encrypted.ValueOrDefault });
+            return RedirectToPage("/authorize", new { code = encrypted.ValueOrDefault });
         }
 
         // TrimStart removes every leading '@', so "@@A1" becomes "A1".
@@ -120,8 +124,8 @@ public sealed class AuthorizeEndpoint : AsyncEndpoint.WithRequest<AuthorizeReque
     private ActionResult TradingPage()
     {
         _logger.LogInformation("Redirecting to /trading/index");
-        // Opens on a seven-day window in server local time: sDate is today minus 7 days and eDate
+        // Opens on a seven-day window in server local time: start is today minus 7 days and end
         // is today, both as yyyy-MM-dd.
-        return RedirectToPage("/trading/index", new { sDate = DateOnly.FromDateTime(DateTime.Now).AddDays(-7).ToString("yyyy-MM-dd"), eDate = DateOnly.FromDateTime(DateTime.Now).ToString("yyyy-MM-dd"), reLogin = true });
+        return RedirectToPage("/trading/index", new { start = DateOnly.FromDateTime(DateTime.Now).AddDays(-7).ToString("yyyy-MM-dd"), end = DateOnly.FromDateTime(DateTime.Now).ToString("yyyy-MM-dd"), reLogin = true });
     }
 }

@@ -16,6 +16,16 @@ public sealed class AuthorizeViewModel : ViewModel
     private readonly UseCases.Common.IEncryptionService encryptionService;
     private readonly Domain.Common.Identity.ISignInManager signInManager;
 
+    public AuthorizeViewModel(
+        ILogger<AuthorizeViewModel> _logger,
+        UseCases.Common.IEncryptionService _encryptionService,
+        Domain.Common.Identity.ISignInManager _signInManager) : base(_logger)
+    {
+        this.logger = _logger;
+        this.encryptionService = _encryptionService;
+        this.signInManager = _signInManager;
+    }
+
     /// <summary>
     /// The handler for GET request page
     /// </summary>

@@ -25,11 +25,11 @@ public class ViewModel : PageModel
     {
         _logger.LogInformation("Redirect to trading page");
 
-        // startDate is seven days before endDate, and both use the server's local date as
+        // start is seven days before end, and both use the server's local date as
         // yyyy-MM-dd. For example, a today of day 15 gives day 8 to day 15.
-        var startDate = DateOnly.FromDateTime(DateTime.Now).AddDays(-7).ToString("yyyy-MM-dd");
-        var endDate = DateOnly.FromDateTime(DateTime.Now).ToString("yyyy-MM-dd");
-        return this.RedirectToPage("/trading/index", new { startDate, endDate, refresh = true });
+        var start = DateOnly.FromDateTime(DateTime.Now).AddDays(-7).ToString("yyyy-MM-dd");
+        var end = DateOnly.FromDateTime(DateTime.Now).ToString("yyyy-MM-dd");
+        return this.RedirectToPage("/trading/index", new { start, end, refresh = true });
     }
 
     /// <summary>
@@ -51,7 +51,7 @@ public class ViewModel : PageModel
         _logger.LogInformation("Redirect to error page: {Error}", error);
         // Error types map to HTTP statuses: Validation 400, Unauthorized 401, Forbidden 403,
         // NotFound 404, Conflict 409, anything else 500. They are sent as query values status,
-        // Code and errorMessage.
+        // errorCode and errorMessage.
         return RedirectToPage("/error", new
         {
             status = error.Type switch
@@ -62,7 +62,7 @@ public class ViewModel : PageModel
                 FuturesAI.SharedKernel.ErrorType.NotFound => 404,  // 找不到轉為 404
                 FuturesAI.SharedKernel.ErrorType.Conflict => 409,  // 衝突轉為 409
                 _ => 500     // 其他錯誤（內部伺服器錯誤等）轉為 500
-            }, error.Code, errorMessage = error.Message
+            }, errorCode = error.Code, errorMessage = error.Message
         });
     }
 }

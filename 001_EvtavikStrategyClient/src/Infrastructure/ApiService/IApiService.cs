@@ -30,6 +30,13 @@ public interface IApiService
     Task<Result<GetClientResponse>> GetClientAsync(
         CancellationToken cancellationToken = default);
 
+    /// <summary>
+    /// Sent to ApiRoutes.Clients.Update, the path of Get with PATCH.
+    /// </summary>
+    Task<Result<UpdateClientResponse>> UpdateClientAsync(
+        UpdateClientRequest request,
+        CancellationToken cancellationToken = default);
+
     #endregion
 
     #region Auth

@@ -115,15 +115,16 @@ public sealed class TradingViewModel : ViewModel
         };
         
         // A failure here does not produce an error page, because this is a partial refresh. The
-        // strategy pane is rendered with an empty list instead.
+        // strategy pane is rendered with an empty list instead. Both hand the pane the model that
+        // the page hands it.
         var results = await Task.WhenAll(
             InitializeHistoryDataAsync(start, end, valid, cancellationToken),
             InitializeClientAsync(cancellationToken));       
         
         // Error handling: Check if any task failed
         IActionResult actionResult = results.Any(result => result.IsFailure)
-            ? Partial("_StrategyControlPane", Array.Empty<StrategyModel>())
-            : Partial("_StrategyControlPane", Strategies);
+            ? Partial("_StrategyControlPane", (false, Enumerable.Empty<StrategyModel>()))
+            : Partial("_StrategyControlPane", (HasTradingPermission, Strategies));
         
         return actionResult;
     }

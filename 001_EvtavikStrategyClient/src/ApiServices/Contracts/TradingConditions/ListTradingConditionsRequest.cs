@@ -2,9 +2,9 @@ namespace Evtavik.StrategyClient.ApiServices.Contracts.TradingConditions;
 public sealed record ListTradingConditionsRequest
 {
     /// <summary>
-    /// Required bool: omitting it is an error, not an implicit false.
+    /// Null lists the conditions of either validity; true or false only those of that validity.
     /// </summary>
-    public required bool OnlyValid { get; init; }
+    public required bool? Valid { get; init; }
     public required DateOnly Start { get; init; }
     public required DateOnly End { get; init; }
 }
