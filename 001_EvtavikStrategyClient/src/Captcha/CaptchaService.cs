@@ -133,14 +133,14 @@ public sealed class CaptchaService : ICaptchaService
 
     private void DrawText(SKCanvas canvas, string text)
     {
-        var font = new SKFont(
+        using var font = new SKFont(
             SKTypeface.FromFamilyName("Arial", SKFontStyle.Bold),
             22,
             1,
             0
         );
 
-        var paint = new SKPaint
+        using var paint = new SKPaint
         {
             Color = SKColors.Black,
             IsAntialias = true,
@@ -179,7 +179,7 @@ public sealed class CaptchaService : ICaptchaService
 
     private void DrawNoise(SKCanvas canvas)
     {
-        var paint = new SKPaint
+        using var paint = new SKPaint
         {
             Style = SKPaintStyle.Stroke,
             StrokeWidth = 1,
@@ -209,7 +209,7 @@ public sealed class CaptchaService : ICaptchaService
 
     private void DrawNoisePoints(SKCanvas canvas)
     {
-        var paint = new SKPaint
+        using var paint = new SKPaint
         {
             Style = SKPaintStyle.Fill
         };

@@ -16,7 +16,7 @@ internal sealed class FetchClientTokenMiddleware : IMiddleware
         if (_evtavikUser.IsAuthenticated == false)
         {
             string bearerTokens = context.Request.Headers["Authorization"].ToString();
-            string jwtToken = string.IsNullOrEmpty(bearerTokens) ? string.Empty : bearerTokens.Split(" ")[1];
+            string jwtToken = string.IsNullOrEmpty(bearerTokens) ? string.Empty : bearerTokens.Split(" ").ElementAtOrDefault(1) ?? string.Empty;
             context.Items["JwtToken"] = jwtToken;
         }
 
