@@ -5,7 +5,7 @@ namespace Evtavik.StrategyClient.Web.Pages;
 /// <summary>
 /// Contains extension methods for adding Razor Pages services to the service collection.
 /// </summary>
-internal static class RazerPageExtensions
+internal static class RazorPageExtensions
 {
     /// <summary>
     /// Adds Razor Pages services to the specified <see cref="IServiceCollection"/>.
