@@ -75,9 +75,9 @@ internal class Program
         // cross-origin DELETE on the trading condition endpoint therefore fails its preflight.
         builder.Services.AddCors(options =>
         {
-            options.AddPolicy("AllowAll", builder =>
+            options.AddPolicy("AllowAll", policy =>
             {
-                _ = builder.AllowAnyHeader()
+                _ = policy.AllowAnyHeader()
                     .WithMethods("GET", "POST")
                     .WithOrigins("http://localhost:8080", "https://test.portal.example", "https://portal.example");
             });

@@ -15,8 +15,8 @@ internal sealed class FetchClientTokenMiddleware : IMiddleware
     {
         if (_evtavikUser.IsAuthenticated == false)
         {
-            string bearerTokens = context.Request.Headers["Authorization"].ToString();
-            string jwtToken = string.IsNullOrEmpty(bearerTokens) ? string.Empty : bearerTokens.Split(" ").ElementAtOrDefault(1) ?? string.Empty;
+            string authorizationHeader = context.Request.Headers["Authorization"].ToString();
+            string jwtToken = string.IsNullOrEmpty(authorizationHeader) ? string.Empty : authorizationHeader.Split(" ").ElementAtOrDefault(1) ?? string.Empty;
             context.Items["JwtToken"] = jwtToken;
         }
 
