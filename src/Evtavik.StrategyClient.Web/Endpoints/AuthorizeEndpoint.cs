@@ -60,7 +60,7 @@ public sealed class AuthorizeEndpoint : AsyncEndpoint.WithRequest<AuthorizeReque
         // Only the logged copy masks TrustSequence; the request itself is left unchanged.
         _logger.LogInformation("Authorize request: {Request}, id accounts: {count}", request with { TrustSequence = "***" }, request.IdAccounts.Count());
         // An empty TrustSequence, ClientIp, OriginServer or IdAccounts fails validation.
-        var check = FuturesAI.SharedKernel.Monads.Result<AuthorizeRequest>
+        var check = Result<AuthorizeRequest>
                              .With(request)
                              .Ensure(args => !string.IsNullOrEmpty(args.TrustSequence), Error.Invalid("TrustSequence should not be null or empty"))
                              .Ensure(req     => !string.IsNullOrEmpty(req.ClientIp),     Error.Invalid("ClientIp should not be null or empty"))
@@ -70,8 +70,7 @@ public sealed class AuthorizeEndpoint : AsyncEndpoint.WithRequest<AuthorizeReque
         // Fails if the origin name matches no EvtavikOrigin or if any of the field checks above
         // failed.
         var valid = Result<(EvtavikOrigin, AuthorizeRequest)>.Combine(
-            FuturesAI
-                .SharedKernel.Enumeration<EvtavikOrigin, int>
+            Enumeration<EvtavikOrigin, int>
                 .FromName(request.Origin, true)
                 .ToResult(Error.Invalid($"Invalid origin: {request.Origin}")),
             check);

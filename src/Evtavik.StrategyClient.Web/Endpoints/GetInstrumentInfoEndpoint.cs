@@ -25,11 +25,9 @@ public sealed class GetInstrumentInfoEndpoint : AsyncEndpoint.WithRequest<string
     {
         // The "000000" month is shown as 熱門月, and other months pass through unchanged. Failures
         // become problem details through HandleFailure.
-        var result = await _apiService.GetInstrumentInfoAsync(symbolRoot, cancellationToken)
-                                      .Match(
-                                          value => Ok(value.ContractMonths.Select(m => m == "000000" ? "熱門月" : m).ToList()),
-                                          HandleFailure);
-
-        return result;
+        return await _apiService.GetInstrumentInfoAsync(symbolRoot, cancellationToken)
+                                .Match(
+                                    value => Ok(value.ContractMonths.Select(m => m == "000000" ? "熱門月" : m).ToList()),
+                                    HandleFailure);
     }
 }

@@ -79,11 +79,9 @@ public sealed class TradingViewModel : ViewModel
             InitializeClientAsync(cancellationToken));
 
         // Error handling: Check if any task failed
-        IActionResult actionResult = results.Any(result => result.IsFailure)
+        return results.Any(result => result.IsFailure)
             ? ErrorPage(results.First(r => r.IsFailure).Error)
             : Page();
-        
-        return actionResult;
     }
 
     /// <summary>
@@ -122,11 +120,9 @@ public sealed class TradingViewModel : ViewModel
             InitializeClientAsync(cancellationToken));       
         
         // Error handling: Check if any task failed
-        IActionResult actionResult = results.Any(result => result.IsFailure)
+        return results.Any(result => result.IsFailure)
             ? Partial("_StrategyControlPane", (false, Enumerable.Empty<StrategyModel>()))
             : Partial("_StrategyControlPane", (HasTradingPermission, Strategies));
-        
-        return actionResult;
     }
 
     /// <summary>
@@ -137,10 +133,10 @@ public sealed class TradingViewModel : ViewModel
         var clientResult = await apiService.GetClientAsync(cancellationToken);
         // These three calls run one after another. Combine joins their results into a single tuple
         // (client, settings, order settings) for the steps that follow.
-        var symbolResult = await apiService.ListSettingsAsync(cancellationToken);
-        var orderResult = await apiService.GetClientOrderSettingsAsync(cancellationToken);
+        var settingsResult = await apiService.ListSettingsAsync(cancellationToken);
+        var orderSettingsResult = await apiService.GetClientOrderSettingsAsync(cancellationToken);
 
-        var fillSymbolNameResult = clientResult.Combine(symbolResult, orderResult)
+        var fillContractMonthsResult = clientResult.Combine(settingsResult, orderSettingsResult)
             .Then(tuple =>
             {
                 // Order settings and the trading permission are set before the contract months are
@@ -148,18 +144,18 @@ public sealed class TradingViewModel : ViewModel
                 ClientOrderSettings = tuple.Item3;
                 HasTradingPermission = tuple.Item2.TradingPermission;
             })
-            .Then(tuple => FillTradableContractMonthsAsync(tuple, cancellationToken))
+            .Then(tuple => FillTradableContractMonths(tuple, cancellationToken))
             .Then(strategies => Strategies = strategies);
 
-        return fillSymbolNameResult.IsFailure
-            ? fillSymbolNameResult.Error.ToResult()
+        return fillContractMonthsResult.IsFailure
+            ? fillContractMonthsResult.Error.ToResult()
             : Result.Success;
     }
 
     /// <summary>
     /// Fills the tradable contract months for each strategy based on its tradable instruments.
     /// </summary>
-    private Result<IEnumerable<StrategyModel>> FillTradableContractMonthsAsync(
+    private Result<IEnumerable<StrategyModel>> FillTradableContractMonths(
         (GetClientResponse Client, ClientSettingResponse ClientSetting, ClientOrderSettingsResponse ClientOrderSettings) data,
         CancellationToken cancellationToken = default)
     {
